@@ -1,6 +1,5 @@
 using GameAnalyticsSDK;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 

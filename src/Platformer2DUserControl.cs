@@ -369,8 +369,6 @@ using UnityEngine;
 
             m_Character.m_Anim.SetTrigger("Revive");
             GetClosest();
-            // GetClosest already starts ShieldRevive, so this starts a second run of it.
-            StartCoroutine("ShieldRevive");
 
         }
 
@@ -509,13 +507,13 @@ using UnityEngine;
         }
 
         /// <summary>
-        /// Starts at 1, so the result is the number of Diamond objects plus one.
+        /// The number of Diamond objects in the level.
         /// </summary>
         public int countCrystals()
         {
             GameObject[] gos;
             gos = GameObject.FindGameObjectsWithTag("Diamond");
-            int count = 1;
+            int count = 0;
 
             foreach (GameObject go in gos)
             {

@@ -84,7 +84,7 @@ using UnityEngine;
             // cannot fire twice.
             if (m_Grounded && m_Anim.GetBool("Ground"))
             {
-                m_levelManager.Jump();
+                m_levelManager.playJump();
                 m_Grounded = false;
                 m_Anim.SetBool("Ground", false);
                 m_Anim.SetTrigger("Jump");
@@ -99,7 +99,7 @@ using UnityEngine;
             
             else if (!m_Grounded && allowDoubleJump && !m_WatterGround)
             {
-                m_levelManager.DoubleJump();
+                m_levelManager.playDoubleJump();
                 m_Anim.SetTrigger("DoubleJump");
                 // Clearing vertical speed makes the double jump height the same whether rising or
                 // falling.

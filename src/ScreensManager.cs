@@ -344,6 +344,15 @@ public class ScreensManager : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// The map's level button: like playTutorial, for the level given.
+    /// </summary>
+    public void playLevel(int level)
+    {
+        PlayerPrefs.SetInt("currentLevel", level);
+        SceneManager.LoadSceneAsync("levelloader");
+    }
+
     public void resetGame()
     {
         StatsManager.ShowPanel("Reset the game?!", "This will completly erase your progress and will reset game. All your IAP will be restored. Are you sure you want to proceed with reset?", true, false, true, "OK", "reset");
@@ -1016,10 +1025,8 @@ public class ScreensManager : MonoBehaviour
         rewardCrystalsNumber = UnityEngine.Random.Range(300, 800);
         textRewardCrystal.text = string.Format(rewardCrystalsNumber + " Crystals");
         freeCrystalsPanel.SetActive(true);
-        // The labels are refreshed before update_stats adds the reward, so they can show the
-        // balance from before the reward.
-        UpdateCurrentCrystalsAndShards();
         StatsManager.update_stats("Crystals", rewardCrystalsNumber);
+        UpdateCurrentCrystalsAndShards();
         GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "Crystals", rewardCrystalsNumber, "Reward", "CrystalsWon");
 
     }
