@@ -38,7 +38,12 @@ public static class Session
         while ((line = input.ReadLine()) != null)
         {
             line = line.Trim();
-            if (line.Length > 0 && !line.StartsWith("#")) Execute(line);
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            try { Execute(line); }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine("bad command: " + line);
+            }
         }
     }
 

@@ -53,6 +53,10 @@ static class Play
     public static string Value(this string output, string path) =>
         output.Split('\n').Last(line => line.StartsWith(path + " = ")).Substring(path.Length + 3).TrimEnd('\r');
 
+    /// <summary>The last scene loaded, level layouts left out.</summary>
+    public static string LastScene(this string output) =>
+        output.Split('\n').Select(line => line.TrimEnd('\r')).Last(line => line.StartsWith("scene: ") && !char.IsDigit(line[7])).Substring(7);
+
     public static int Pref(string key) => PlayerPrefs.GetInt(key);
 
     public static int Count(this string output, string line) => output.Split('\n').Count(l => l.TrimEnd('\r') == line);
