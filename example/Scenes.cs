@@ -64,12 +64,13 @@ public static class Scenes
         return component;
     }
 
-    static GameObject[] Row(string name, int count, bool active, bool animated = false) =>
+    /// <summary>A row of shop objects; animator says whether each gets an Animator, and if it is on.</summary>
+    static GameObject[] Row(string name, int count, bool active, bool? animator = null) =>
         Enumerable.Range(0, count).Select(i =>
         {
             GameObject go = Obj(name + i);
             go.SetActive(active);
-            if (animated) go.AddComponent<Animator>().enabled = active;
+            if (animator != null) go.AddComponent<Animator>().enabled = animator.Value;
             return go;
         }).ToArray();
 
@@ -100,15 +101,13 @@ public static class Scenes
         screens.noAds = Obj("noAds").With<Image>();
         screens.selectedSkins = Row("selectedSkin", 4, false);
         screens.ownedSkins = Row("ownedSkin", 4, true);
-        screens.showAnimationOwnedSkin = Row("showAnimationOwnedSkin", 4, true, true);
-        screens.showAnimationOwnedSkin.ToList().ForEach(g => g.GetComponent<Animator>().enabled = false);
+        screens.showAnimationOwnedSkin = Row("showAnimationOwnedSkin", 4, true, false);
         screens.remoweWhenownedSkins = Row("remoweWhenownedSkin", 4, true);
         screens.yesnoHero = Row("yesnoHero", 4, false, true);
         screens.heroPrices = new[] { 500, 1000, 2500, 5000 };
         screens.selectedTrails = Row("selectedTrail", 3, false);
         screens.ownedTrails = Row("ownedTrail", 3, true);
-        screens.showAnimationOwnedTrail = Row("showAnimationOwnedTrail", 3, true, true);
-        screens.showAnimationOwnedTrail.ToList().ForEach(g => g.GetComponent<Animator>().enabled = false);
+        screens.showAnimationOwnedTrail = Row("showAnimationOwnedTrail", 3, true, false);
         screens.remoweWhenownedTrail = Row("remoweWhenownedTrail", 3, true);
         screens.yesnoTrails = Row("yesnoTrail", 3, false, true);
         screens.trailPrices = new[] { 500, 1500, 3000 };
