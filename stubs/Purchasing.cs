@@ -77,8 +77,11 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) =>
-            listener.OnInitialized(new Store(listener, builder.products), new Store(listener, builder.products));
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            Store store = new Store(listener, builder.products);
+            listener.OnInitialized(store, store);
+        }
 
         class Store : IStoreController, IExtensionProvider
         {

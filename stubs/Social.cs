@@ -50,7 +50,7 @@ namespace UnityEngine
         public static void ReportProgress(string achievement, double percent, Action<bool> callback)
         {
             progress[achievement] = percent;
-            Console.WriteLine("social: progress " + achievement + " " + percent.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "%");
+            Console.WriteLine("social: progress " + achievement + " " + Percent(percent));
             callback?.Invoke(true);
         }
 
@@ -58,6 +58,8 @@ namespace UnityEngine
             Console.WriteLine("social: leaderboards " + string.Join(", ", scores.Select(s => s.Key + "=" + s.Value)));
 
         public static void ShowAchievementsUI() =>
-            Console.WriteLine("social: achievements " + string.Join(", ", progress.Select(p => p.Key + "=" + p.Value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "%")));
+            Console.WriteLine("social: achievements " + string.Join(", ", progress.Select(p => p.Key + "=" + Percent(p.Value))));
+
+        static string Percent(double percent) => percent.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) + "%";
     }
 }
