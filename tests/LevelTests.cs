@@ -309,12 +309,12 @@ public class LevelTests
     [Fact]
     public void TheOlderGameManagerRunsItsButtons()
     {
-        string output = Started(3, "", "click GameManager.PauseGame");
+        Started(3, "", "click GameManager.PauseGame");
         GameManager manager = Object.FindObjectOfType<GameManager>();
         Assert.True(manager.gamePaused && Level.pausedMenu.activeSelf);
         More("click GameManager.UnpauseGame");
         Assert.False(manager.gamePaused || Level.pausedMenu.activeSelf);
-        output = More("click GameManager.CoinPickupSound", "click GameManager.playJump", "click GameManager.PlayerDead",
+        string output = More("click GameManager.CoinPickupSound", "click GameManager.playJump", "click GameManager.PlayerDead",
             "click GameManager.LevelDone");
         Assert.Contains("sound: AudioManager: coinPickup", output);
         Assert.Contains("sound: AudioManager: jump", output);

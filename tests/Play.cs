@@ -32,7 +32,8 @@ static class Play
     public static string More(params string[] commands) =>
         Printed(() => Session.Run(new StringReader(string.Join("\n", commands))));
 
-    static string Printed(Action action)
+    /// <summary>Runs the action and returns what it printed; no script may have failed.</summary>
+    public static string Printed(Action action)
     {
         StringWriter output = new StringWriter();
         TextWriter console = Console.Out;

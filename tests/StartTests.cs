@@ -9,20 +9,17 @@ public class StartTests
     {
         string file = Path.GetTempFileName();
         File.WriteAllText(file, "Crystals=4321\n");
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
+        string output;
         TextReader input = Console.In;
-        Console.SetOut(output);
         Console.SetIn(new StringReader(string.Join("\n", "# a comment", "get ScreensManager.totalCrystals.text",
             "click ScreensManager.playLevel 3", "wait 4", "get LevelManager.currentWorld", "wait 3", "get LevelManager.gameStarted",
             "tap", "get PlatformerCharacter2D.m_Rigidbody2D.velocity", "click LevelManager.NoSuchMethod", "get LevelManager.gameStarted")));
         try
         {
-            Program.Main(new[] { file });
+            output = Play.Printed(() => Program.Main(new[] { file }));
         }
         finally
         {
-            Console.SetOut(console);
             Console.SetIn(input);
             UnityEngine.PlayerPrefs.file = null;
         }
@@ -34,7 +31,7 @@ public class StartTests
             "LevelManager.gameStarted = True",
         };
         int at = 0;
-        foreach (string line in output.ToString().Replace("\r", "").Split('\n'))
+        foreach (string line in output.Replace("\r", "").Split('\n'))
             if (at < expected.Length && line == expected[at]) at++;
         Assert.Equal(expected.Length, at);
         Assert.Contains("currentLevel=3", File.ReadAllLines(file));
