@@ -655,9 +655,8 @@ public class LevelManager : MonoBehaviour
             int totalHighScore = 0;
             int levelsTraversed = 0;
 
-            // This sums stored best scores for levels 1 through 24 only. Levels 25 and above never
-            // count toward the leaderboard total, even though levels go up to 45.
-            for (int i = 1; i < 25; i++)
+            // This sums stored best scores for levels 1 through 45.
+            for (int i = 1; i < 46; i++)
             {
                 string levelInfo = string.Format("Level.{0:000}.Score", i);
                 int levelScoreTotal = PlayerPrefs.GetInt(levelInfo);
@@ -943,7 +942,7 @@ public class LevelManager : MonoBehaviour
             {
                 powerupSelection.SetActive(false);
                 StartGame();
-                if (gameStarted == false)
+                if (counting == false)
                 {
                     _audioManager.StartYiha();
                 }

@@ -404,6 +404,8 @@ using UnityEngine;
                     {
 
                         m_LevelManager.PlayerTimeOut();
+                        // A shield does not hold off a timeout.
+                        shieldPowerUp = false;
                         PlayerDie();
 
 

@@ -463,20 +463,20 @@ public class ScreensManager : MonoBehaviour
         StatsTextLeft.text += "\nPowerups: " + PowerUps.ToString();
 
         int LevelsCompleted = 0;
-        // Levels 1 to 24 use keys such as "Level.007.StarsCount". Any nonzero star count counts
+        // Levels 1 to 45 use keys such as "Level.007.StarsCount". Any nonzero star count counts
         // the level as completed.
-        for (int i = 1; i < 25; i++)
+        for (int i = 1; i < 46; i++)
         {
             string prStr = String.Format("Level.{0:000}.StarsCount", i);
             int starsCount = PlayerPrefs.GetInt(prStr);
             if (starsCount != 0)
                 LevelsCompleted++;
         }
-        StatsTextLeft.text += "\nLevels: " + LevelsCompleted.ToString() + "/24";
+        StatsTextLeft.text += "\nLevels: " + LevelsCompleted.ToString() + "/45";
 
         int Stars = PlayerPrefs.GetInt("Stars");
-        // The fixed total of 72 is 24 levels times 3 stars.
-        StatsTextLeft.text += "\nStars: " + Stars.ToString() + "/72";
+        // The fixed total of 135 is 45 levels times 3 stars.
+        StatsTextLeft.text += "\nStars: " + Stars.ToString() + "/135";
 
         int Jumps = PlayerPrefs.GetInt("Jumps");
         StatsTextRight.text = "Jumps: " + Jumps.ToString();

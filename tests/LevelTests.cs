@@ -137,6 +137,9 @@ public class LevelTests
         Assert.False(Runner.playerAlive);
         Assert.Equal("Time Out", Level.gameOverText.text);
         Assert.True(Level.deathMenu.activeSelf);
+
+        Started(15, "", "touch Shield", "wait 10.5");
+        Assert.False(Runner.playerAlive || Runner.invincible);
     }
 
     [Fact]
@@ -269,7 +272,7 @@ public class LevelTests
     public void LevelDoneScoresSavesAndPostsTheTotal()
     {
         string prefs = string.Join(" ", Enumerable.Range(1, 8).Select(i => string.Format("Level.{0:000}.Score=100", i)))
-            + " Level.009.Plays=3 Level.009.Wins=1";
+            + " Level.030.Score=1000 Level.009.Plays=3 Level.009.Wins=1";
         string output = Started(9, prefs, "touch Magnet", "tap", "touch Diamond", "touch EndLevel", "touch EndLevel");
         ScoreManager score = Object.FindObjectOfType<ScoreManager>();
         Assert.Equal("10", score.crystalsLevelScore.text);
@@ -281,8 +284,8 @@ public class LevelTests
         Assert.Equal(total, Pref("Level.009.Score"));
         Assert.Equal(1, Pref("Wins"));
         Assert.Equal(2, Pref("Level.009.Wins"));
-        Assert.Equal(800 + total, Pref("Score"));
-        Assert.Contains("social: score " + (800 + total), output);
+        Assert.Equal(1800 + total, Pref("Score"));
+        Assert.Contains("social: score " + (1800 + total), output);
         Assert.Contains("social: progress achievement_stars 1.39%", output);
         Assert.Equal(1, output.Count("sound: AudioManager: levelCompleted"));
     }

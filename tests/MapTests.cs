@@ -45,7 +45,7 @@ public class MapTests
     {
         Run("Plays=4 Wins=2 Deaths=2 Crystals_total=90 Powerups_total=3 Level.002.StarsCount=3 Level.030.StarsCount=2 Stars=5 Jumps=9 ownedhero1=1 ownedtrail0=1",
             "click ScreensManager.ShowStats");
-        Assert.Equal("Plays: 4\nWins: 2\nDeaths: 2\nCrystals: 90\nPowerups: 3\nLevels: 1/24\nStars: 5/72", Screens.StatsTextLeft.text);
+        Assert.Equal("Plays: 4\nWins: 2\nDeaths: 2\nCrystals: 90\nPowerups: 3\nLevels: 2/45\nStars: 5/135", Screens.StatsTextLeft.text);
         Assert.Equal("Jumps: 9\nTummies: 1/20\nTrails: 1/10", Screens.StatsTextRight.text);
         Assert.Equal("n/a", Screens.finalScoreStats.text);
         Assert.Equal(Social.localUser.userName, Screens.tummyNameStats.text);
