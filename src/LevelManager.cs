@@ -602,7 +602,7 @@ public class LevelManager : MonoBehaviour
             // for this run, so 3 wins in 4 plays gives 75. If the plays key is missing, plays
             // reads as 0. Dividing by it gives infinity or NaN, and that feeds into the skill
             // score.
-            float winRatio = (((float)wins * (float)1.0f / (float)plays * (float)1.0f) * 100f);
+            float winRatio = (((float)wins * 1.0f / plays * 1.0f) * 100f);
 
             if (winRatio == 100)
             {
@@ -865,7 +865,7 @@ public class LevelManager : MonoBehaviour
         float valueFromTimer = _playerUserController.StaminaTimer;
         Time_level = Mathf.CeilToInt(valueFromTimer);
 
-        float winRatio = (((float)wins * (float)1.0f / (float)plays * (float)1.0f) * 100f);
+        float winRatio = (((float)wins * 1.0f / plays * 1.0f) * 100f);
 
         if (winRatio == 100)
         {
