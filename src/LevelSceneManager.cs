@@ -30,8 +30,7 @@ public class LevelSceneManager : MonoBehaviour {
         tipText.text = "TIP: ";
         // Next(Count) returns 0 to Count-1, so the index is always valid as long as at least one
         // tip was added before this call.
-        int a=rnd.Next(tips.Count);
-        tipText.text += tips[a];
+        tipText.text += tips[rnd.Next(tips.Count)];
         // A missing key reads as 0, which shows "Tutorial".
         currentLevel = PlayerPrefs.GetInt ("currentLevel");
         // Negative values match no branch and leave the text as "Loading ".

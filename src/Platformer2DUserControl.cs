@@ -220,8 +220,7 @@ using UnityEngine;
 
                     other.gameObject.GetComponent<SpawnCheckPoint>().EnableParticleSystem();
                     // Saves the checkpoint at the runner's x with a fixed height of 1.5.
-                    Vector3 temp = new Vector3(gameObject.transform.position.x, 1.5f, 0.0f);
-                    safeSpawnPosition.transform.position = temp;
+                    safeSpawnPosition.transform.position = new Vector3(gameObject.transform.position.x, 1.5f, 0.0f);
                     m_LevelManager.PlayCheckPointSound();
 
                     break;
@@ -358,8 +357,7 @@ using UnityEngine;
 
             yield return new WaitForSeconds(0.3f);
             m_LevelManager.PlayerDead();
-            MeshRenderer renderer = this.GetComponent<MeshRenderer>();
-            renderer.enabled = false;
+            this.GetComponent<MeshRenderer>().enabled = false;
 
         }
 
@@ -465,16 +463,14 @@ using UnityEngine;
             yield return new WaitForSeconds(0.5f);
             m_Character.m_Rigidbody2D.bodyType = RigidbodyType2D.Dynamic;
             m_Character.m_Anim.SetTrigger("Revive");
-            Vector3 temp = new Vector3(closest.transform.position.x, closest.transform.position.y, 0);
-            this.gameObject.transform.position = temp;
+            this.gameObject.transform.position = new Vector3(closest.transform.position.x, closest.transform.position.y, 0);
             waterbubles.SetActive(false);
             playerAlive = true;
 
             m_Character.m_Rigidbody2D.gravityScale = 5f;
             m_Character.m_MaxSpeed = 0f;
             shieldPowerUp = false;
-            MeshRenderer renderer = this.GetComponent<MeshRenderer>();
-            renderer.enabled = true;
+            this.GetComponent<MeshRenderer>().enabled = true;
             StartCoroutine("ResumeGame");
             // Revive gives 10 stamina, or 5 in time attack.
             UpdateTimerStamina();
@@ -548,8 +544,7 @@ using UnityEngine;
 
             waterSplash.SetActive(false);
             waterSplash.SetActive(true);
-            Vector3 temp = new Vector3(gameObject.transform.position.x + 0.8f, 0.0f, 0.0f);
-            waterSplash.transform.position = temp;
+            waterSplash.transform.position = new Vector3(gameObject.transform.position.x + 0.8f, 0.0f, 0.0f);
 
 
 
@@ -637,8 +632,7 @@ using UnityEngine;
             {
                 iceBreakParticle.SetActive(false);
                 iceBreakParticle.SetActive(true);
-                Vector3 temp = new Vector3(gameObject.gameObject.transform.position.x + 0.8f, 0.0f, 0.0f);
-                iceBreakParticle.transform.position = temp;
+                iceBreakParticle.transform.position = new Vector3(gameObject.transform.position.x + 0.8f, 0.0f, 0.0f);
             }
             else
             {

@@ -210,9 +210,7 @@ public class ScreensManager : MonoBehaviour
     /// </summary>
     public void getTotalStars()
     {
-        int a = PlayerPrefs.GetInt("Stars");
-
-        totalStars.text = " " + a;
+        totalStars.text = " " + PlayerPrefs.GetInt("Stars");
     }
     /// <summary>
     /// Reloads the balance from PlayerPrefs and copies it into every crystal label, so every shop
@@ -634,8 +632,7 @@ public class ScreensManager : MonoBehaviour
     /// </summary>
     public void UpdateSelectedTrail(int number)
     {
-        int tmp = PlayerPrefs.GetInt("ownedtrail" + number);
-        if (tmp == 1)
+        if (PlayerPrefs.GetInt("ownedtrail" + number) == 1)
         {
             for (int i = 0; i < (selectedTrails.Length); i++)
             {
