@@ -114,6 +114,14 @@ public class LevelTests
         Assert.Equal(22.4f, Character.m_Rigidbody2D.velocity.y, 3);
     }
 
+    [Fact]
+    public void GroundAndDoubleJumpsAreCountedAndSaved()
+    {
+        Run("currentLevel=3", "load levelloader", "wait 5.7", "tap", "move Player 0 6", "wait 0.04", "tap", "key O", "wait 0.4");
+        Assert.Equal(2, Level.Jumps_level);
+        Assert.Equal(2, Pref("Jumps"));
+    }
+
     [Theory]
     [InlineData(8, "outOfIceWatter")]
     [InlineData(9, "outOfWatter")]
@@ -234,6 +242,15 @@ public class LevelTests
         More("wait 1.7", "key O", "wait 0.4");
         Assert.False(Level.rewardVideo.activeSelf);
         Assert.Equal(2, Pref("Deaths"));
+    }
+
+    [Fact]
+    public void ARevivePlaysOnceAndGivesItsStaminaOnce()
+    {
+        string output = Run("currentLevel=15", "load levelloader", "wait 5.7", "wait 10.5", "click LevelManager.ShowRewardedAd",
+            "wait 0.52", "get Platformer2DUserControl.health.CurrentVal", "wait 2");
+        Assert.InRange(float.Parse(output.Value("Platformer2DUserControl.health.CurrentVal"), System.Globalization.CultureInfo.InvariantCulture), 4.9f, 5f);
+        Assert.True(Runner.playerAlive);
     }
 
     [Fact]

@@ -142,6 +142,14 @@ public class MapTests
     }
 
     [Fact]
+    public void AClaimedFreeRewardShowsInTheLabels()
+    {
+        Run("Crystals=100", "click ScreensManager.ClaimFreeCrystal");
+        Assert.Equal(Pref("Crystals") + " ", Screens.totalCrystals.text);
+        Assert.Equal(Pref("Crystals").ToString(), Screens.currentCrystals.text);
+    }
+
+    [Fact]
     public void LinksAndSocialListsOpen()
     {
         string output = Run("", "click ScreensManager.rateUs", "click ScreensManager.credits", "click ScreensManager.followFacebook",
