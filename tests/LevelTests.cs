@@ -117,7 +117,7 @@ public class LevelTests
     [Fact]
     public void GroundAndDoubleJumpsAreCountedAndSaved()
     {
-        Run("currentLevel=3", "load levelloader", "wait 5.7", "tap", "move Player 0 6", "wait 0.04", "tap", "key O", "wait 0.4");
+        Started(3, "", "tap", "move Player 0 6", "wait 0.04", "tap", "key O", "wait 0.4");
         Assert.Equal(2, Level.Jumps_level);
         Assert.Equal(2, Pref("Jumps"));
     }
@@ -247,8 +247,8 @@ public class LevelTests
     [Fact]
     public void ARevivePlaysOnceAndGivesItsStaminaOnce()
     {
-        string output = Run("currentLevel=15", "load levelloader", "wait 5.7", "wait 10.5", "click LevelManager.ShowRewardedAd",
-            "wait 0.52", "get Platformer2DUserControl.health.CurrentVal", "wait 2");
+        string output = Started(15, "", "wait 10.5", "click LevelManager.ShowRewardedAd", "wait 0.52",
+            "get Platformer2DUserControl.health.CurrentVal", "wait 2");
         Assert.InRange(float.Parse(output.Value("Platformer2DUserControl.health.CurrentVal"), System.Globalization.CultureInfo.InvariantCulture), 4.9f, 5f);
         Assert.True(Runner.playerAlive);
     }
